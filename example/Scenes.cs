@@ -1,4 +1,4 @@
-// The build's scenes, laid out with only the objects that the scripts' fields and look-ups need.
+// The build's scenes, with only the objects that the scripts use.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,4 +1,4 @@
-// Stand-in for the ad service: it shows no ad, it writes which one would be shown, and a rewarded video counts as watched.
+// Stand-in for the ad service: it writes which ad it would show, and a rewarded video counts as watched.
 using System;
 using System.Collections;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Stand-in for the part of Unity's engine API that the scripts call: not the engine, only enough of it to run them.
+// Stand-in for the part of Unity's API that the scripts call; not the engine.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,17 +1,14 @@
 using System;
-using System.IO;
 using PixelCrushers;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class GameTests
 {
     static readonly Color Highlight = new Color32(0x00, 0xcf, 0xff, 0xff);
-    readonly StringWriter output = new StringWriter();
+    readonly System.IO.StringWriter output = new();
 
     public GameTests()
     {
@@ -229,9 +226,10 @@ public class GameTests
         Assert.True(quit);
 
         Menu.ToggleObject(Find("Loading"));
-        Menu.SetFalse(Find("MainMenuGui"));
+        Menu.ToggleObject(Find("MainMenuGui"));
         Menu.SetTrue(Find("DifficultyGui"));
-        Assert.True(Shown("Loading") && !Shown("MainMenuGui") && Shown("DifficultyGui"));
+        Menu.SetFalse(Find("Easy"));
+        Assert.True(Shown("Loading") && !Shown("MainMenuGui") && Shown("DifficultyGui") && !Shown("Easy"));
         Menu.RestartLevel();
         Assert.True(!Shown("Loading") && Shown("MainMenuGui"));
         Menu.LoadLevel("Level2");
