@@ -176,9 +176,7 @@ public class GameController : MonoBehaviour
             AdsManager.Instance.ShowAds(Location.MissionEnd);
         }
 
-        var activeScene = SceneManager.GetActiveScene();
-
-        SceneManager.LoadScene(activeScene.name);
+        SceneManager.LoadScene(SceneManager.GetActiveScene().name);
     }
 
     public void OnBtnMenu()
