@@ -81,10 +81,10 @@ public class GameController : MonoBehaviour
         }
     }
 
-    public void SetTouchSensitivity(float sensivity)
+    public void SetTouchSensitivity(float sensitivity)
     {
-        touchSensitivityX = sensivity;
-        touchSensitivityY = sensivity;
+        touchSensitivityX = sensitivity;
+        touchSensitivityY = sensitivity;
 
         var input = GameObject.FindObjectOfType<InputControl>();
         input.touchSensitivityX = touchSensitivityX;
@@ -297,9 +297,9 @@ public class GameController : MonoBehaviour
 
     public void OnBtnSomeHeal()
     {
-        FPSPlayer playerObj = Camera.main.transform.GetComponent<CameraControl>().playerObj.GetComponent<FPSPlayer>();
+        FPSPlayer player = Camera.main.transform.GetComponent<CameraControl>().playerObj.GetComponent<FPSPlayer>();
         // The heal offer appears only below 40 hit points, with the game frozen behind it.
-        if(playerObj.hitPoints<40f)
+        if(player.hitPoints<40f)
         {
             Time.timeScale = 0f;
             dlgReward.SetActive(true);
@@ -333,9 +333,9 @@ public class GameController : MonoBehaviour
     public void RewardedHeal()
     {
 
-        FPSPlayer playerObj = Camera.main.transform.GetComponent<CameraControl>().playerObj.GetComponent<FPSPlayer>();
+        FPSPlayer player = Camera.main.transform.GetComponent<CameraControl>().playerObj.GetComponent<FPSPlayer>();
         // Heals 20 points, then undoes the pause set for the offer.
-        playerObj.HealPlayer(20f, false);
+        player.HealPlayer(20f, false);
 
         AudioListener.pause = false;
         Time.timeScale = 1f;

@@ -67,9 +67,9 @@ public class MainUtility : MonoBehaviour
         SceneManager.LoadScene(name);
     }
 
-    public void OpenURL(string val)
+    public void OpenURL(string url)
     {
-        Application.OpenURL(val);
+        Application.OpenURL(url);
     }
 
     public void RestartLevel()
